@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class cameraFollow : MonoBehaviour
+{
+	public Transform target;
+	public float distance = 3.0f;
+	public float height = 3.0f;
+	public float damping = 5.0f;
+	public bool smoothRotation = true;
+	public bool followBehind = true;
+	public float rotationDamping = 10.0f;
+	
+	void Update ()
+	{
+		
+		Vector3 wantedPosition; if (followBehind) {
+			wantedPosition = target.TransformPoint (0, height, -distance);
+		} else {
+			wantedPosition = target.TransformPoint (0, height, distance);
+		}
+		
+		// Moves deltaTime*damping of the remaining gap each frame, about 8% at 60 fps with damping
+		// 5. Lerp clamps at 1, so a frame longer than 0.2 s snaps straight to the target.
+		transform.position = Vector3.Lerp (transform.position, wantedPosition, Time.deltaTime * damping);
+		
+		if (smoothRotation) {
+			Quaternion wantedRotation = Quaternion.LookRotation (target.position - transform.position, target.up);
+			transform.rotation = Quaternion.Slerp (transform.rotation, wantedRotation, Time.deltaTime * rotationDamping);
+		} else
+			transform.LookAt (target, -target.up);
+	}
+}
