@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace CRPC
+{
+	/// <summary>
+	/// A pooled blood effect.
+	/// </summary>
+	public class Blood : MonoBehaviour
+	{
+		public void Show()
+		{
+			gameObject.SetActive(true);
+		}
+	}
+}
