@@ -141,6 +141,7 @@ namespace CRPC
 		void Start ()
 		{
 			GetAllBoneTransforms(this.transform);
+			basePosition = transform.position;
 			if (!weAreAI)
 			{
 				MAIN_CHARACTER = this;
@@ -315,6 +316,8 @@ namespace CRPC
 				
 				animator.CrossFade(normal_walkAnimationName, 0);
 				
+				lastHitPosition = lastHit;
+				lastHitStrength = hitStrength;
 				weAreDied = true;
 				weHaveToDie = 1;
 				
@@ -916,12 +919,14 @@ namespace CRPC
 					{
 						// Turns at 360 degrees per second up to 180 degrees, so it takes about
 						// half a second. No attack or move animation is chosen during that time.
+						float rotationDone = actualRotationToDo;
 						actualRotationToDo += 360 * Time.deltaTime;
 						if (actualRotationToDo >= 180)
 						{
 							actualRotationToDo = 180;
 							megaRotating = false;
 						}
+						transform.rotation = transform.rotation * Quaternion.Euler(new Vector3(0, actualRotationToDo - rotationDone, 0));
 					}
 					else if (attackingCounter <= 0)
 					{
