@@ -39,6 +39,60 @@ namespace CRPC
 			return actualDrivedCarIndex;
 		}
 
+		/// <summary>
+		/// GetInCar by a car door opens it; a second after, the player sits in that car and rides
+		/// with it. In a car, GetInCar puts the player beside it, closing the door for a second.
+		/// </summary>
+		void Update()
+		{
+			MainCharacter player = MainCharacter.MAIN_CHARACTER;
+			if (player.weAreClosingTheDoor && player.counterAnimatingDoors > 1)
+			{
+				player.weAreClosingTheDoor = false;
+			}
+			CarController nearCar = GetNearCar();
+			if (GetWeAreOutOfTheCar() && player.weAreOpeningTheDoor && player.counterAnimatingDoors > 1 && nearCar)
+			{
+				actualDrivedCarIndex = nearCar.index;
+				player.transform.parent = nearCar.transform;
+			}
+			if (CrossPlatformInputManager.GetButtonDown("GetInCar"))
+			{
+				if (GetWeAreOutOfTheCar())
+				{
+					if (nearCar)
+					{
+						player.weAreOpeningTheDoor = true;
+					}
+				}
+				else
+				{
+					Transform car = GetActualMainCharacterTransform();
+					player.weAreOpeningTheDoor = false;
+					player.weAreClosingTheDoor = true;
+					player.counterAnimatingDoors = 0;
+					player.transform.parent = null;
+					player.transform.position = car.TransformPoint(-2, 0, 0);
+					actualDrivedCarIndex = -1;
+				}
+			}
+		}
+
+		/// <summary>
+		/// A car whose door the player stands by; null if none.
+		/// </summary>
+		private CarController GetNearCar()
+		{
+			foreach (CarController car in CarManagerExtended.CAR_MANAGER_EXTENDED.carList)
+			{
+				if (car.mainCharacterNearCounter > 0)
+				{
+					return car;
+				}
+			}
+			return null;
+		}
+
 		public void NewKill()
 		{
 			CarManagerExtended.CAR_MANAGER_EXTENDED.actualKilledPeople++;
