@@ -888,6 +888,7 @@ namespace CRPC
 					}
 					changingWeapon = true;
 					CurrentAnimationWeNeed = changeWeaponAnimationName;
+					lastAnimationName = CurrentAnimationWeNeed;
 					animator.CrossFade(CurrentAnimationWeNeed, 0.05f);
 				}
 				
