@@ -87,7 +87,7 @@ public static class Scenes
 		// Too far to be shown until the player comes nearer.
 		Character("ArmedPedestrian", true, new Vector3(0, 0, -50));
 
-		GameObject cityCrowd = Make("CityCrowd", null, new Vector3(-2.1f, 0, 8));
+		GameObject cityCrowd = Make("CityCrowd", null, new Vector3(-5.7f, 0, 16));
 		cityCrowd.AddComponent<NewCityCrowd>();
 		Box(cityCrowd, new Vector3(0, 1, 0), new Vector3(1, 2, 1), false);
 		Make("Hips", cityCrowd.transform, new Vector3(0, 1, 0)).AddComponent<Rigidbody>();
