@@ -45,5 +45,7 @@ public abstract class Play : IDisposable
 
 	protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
 
+	protected static GameObject Child(Component parent, string name) => BasicFunctions.GetTransformInChildsByName(parent.transform, name).gameObject;
+
 	public void Dispose() => Host.Quit();
 }
