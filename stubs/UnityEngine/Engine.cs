@@ -162,6 +162,7 @@ namespace UnityEngine
 			Input.Hold(new string[0]);
 			Input.EndFrame();
 			Physics.touching.Clear();
+			Screen.showing.Clear();
 		}
 	}
 }

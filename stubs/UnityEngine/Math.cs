@@ -68,12 +68,10 @@ namespace UnityEngine
 		public static Quaternion identity => new Quaternion(SN.Quaternion.Identity);
 
 		/// <summary>Degrees about z, then x, then y.</summary>
-		public static Quaternion Euler(Vector3 angles) => Euler(angles.x, angles.y, angles.z);
-
-		public static Quaternion Euler(float x, float y, float z)
+		public static Quaternion Euler(Vector3 angles)
 		{
 			float toRadians = MathF.PI / 180;
-			return new Quaternion(SN.Quaternion.CreateFromYawPitchRoll(y * toRadians, x * toRadians, z * toRadians));
+			return new Quaternion(SN.Quaternion.CreateFromYawPitchRoll(angles.y * toRadians, angles.x * toRadians, angles.z * toRadians));
 		}
 
 		/// <summary>The rotation whose forward is the given direction and whose up is as near worldUp as it can be.</summary>

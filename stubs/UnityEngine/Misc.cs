@@ -90,7 +90,7 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60;
+		const float fieldOfView = 60;
 
 		public static Camera main => Engine.All<Camera>().FirstOrDefault(c => c.isActiveAndEnabled);
 
@@ -112,7 +112,7 @@ namespace UnityEngine
 		public static int width => 1280;
 		public static int height => 720;
 
-		static Dictionary<Behaviour, string> showing = new Dictionary<Behaviour, string>();
+		internal static Dictionary<Behaviour, string> showing = new Dictionary<Behaviour, string>();
 
 		internal static void Show()
 		{

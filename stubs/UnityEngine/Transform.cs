@@ -60,7 +60,7 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
 
-		public Vector3 TransformPoint(Vector3 point)
+		internal Vector3 TransformPoint(Vector3 point)
 		{
 			Vector3 inParent = localPosition + localRotation * Vector3.Scale(localScale, point);
 			return parentTransform ? parentTransform.TransformPoint(inParent) : inParent;
