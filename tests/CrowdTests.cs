@@ -7,8 +7,6 @@ using Xunit;
 
 public class CrowdTests : Play
 {
-	static MainCharacter Pedestrian => CrowdGenerator.AICharacterList.OfType<MainCharacter>().Single();
-
 	[Fact]
 	public void CharactersFarFromThePlayerAreHiddenAndBroughtBackInBatchesOfTwenty()
 	{

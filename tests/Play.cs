@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using CRPC;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -44,6 +46,9 @@ public abstract class Play : IDisposable
 	}
 
 	protected static T Find<T>(string name) => GameObject.Find(name).GetComponent<T>();
+
+	/// <summary>The armed pedestrian, shown or hidden.</summary>
+	protected static MainCharacter Pedestrian => CrowdGenerator.AICharacterList.OfType<MainCharacter>().Single();
 
 	protected static GameObject Child(Component parent, string name) => BasicFunctions.GetTransformInChildsByName(parent.transform, name).gameObject;
 

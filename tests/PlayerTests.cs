@@ -44,7 +44,7 @@ public class PlayerTests : Play
 	public void AnArmedPedestrianWandersAroundWhereItWasPlaced()
 	{
 		Load(1);
-		MainCharacter pedestrian = CrowdGenerator.AICharacterList.OfType<MainCharacter>().Single();
+		MainCharacter pedestrian = Pedestrian;
 		Object.Destroy(GameObject.Find("CrowdGenerator"));
 		Frames(1);
 		pedestrian.gameObject.SetActive(true);
@@ -135,7 +135,7 @@ public class PlayerTests : Play
 		Load(1);
 		Frames(1, "ChangeWeapon");
 		Frames(60);
-		MainCharacter pedestrian = CrowdGenerator.AICharacterList.OfType<MainCharacter>().Single();
+		MainCharacter pedestrian = Pedestrian;
 		pedestrian.gameObject.SetActive(true);
 		InSight(pedestrian);
 		Frames(1, "Action");

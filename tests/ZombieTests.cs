@@ -147,7 +147,7 @@ public class ZombieTests : Play
 		Frames(2);
 		Assert.True(Zombies[1].GetWeAreDead());
 
-		MainCharacter pedestrian = CrowdGenerator.AICharacterList.OfType<MainCharacter>().Single();
+		MainCharacter pedestrian = Pedestrian;
 		pedestrian.transform.position = car.transform.position + new Vector3(0, 0, 1);
 		MainCharacter.MAIN_CHARACTER.transform.position = pedestrian.transform.position;
 		Frames(3);
