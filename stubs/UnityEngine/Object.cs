@@ -61,12 +61,11 @@ namespace UnityEngine
 		// an engine component is copied whole.
 		static Component CopyComponent(Component component)
 		{
-			if (!(component is MonoBehaviour script))
+			if (!(component is MonoBehaviour))
 			{
 				return (Component)component.MemberwiseClone();
 			}
 			MonoBehaviour copy = (MonoBehaviour)Activator.CreateInstance(component.GetType());
-			copy.enabled = script.enabled;
 			foreach (FieldInfo field in Fields(component.GetType()).Where(f => f.IsPublic))
 			{
 				object value = field.GetValue(component);
