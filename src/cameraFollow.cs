@@ -27,6 +27,6 @@ public class cameraFollow : MonoBehaviour
 			Quaternion wantedRotation = Quaternion.LookRotation (target.position - transform.position, target.up);
 			transform.rotation = Quaternion.Slerp (transform.rotation, wantedRotation, Time.deltaTime * rotationDamping);
 		} else
-			transform.LookAt (target, -target.up);
+			transform.LookAt (target, target.up);
 	}
 }

@@ -78,6 +78,9 @@ public class PlayerTests : Play
 		Transform camera = Camera.main.transform;
 		Assert.InRange(player.position.z - camera.position.z, 2.5f, 3.5f);
 		Assert.InRange(camera.forward.z, 0.99f, 1.01f);
+		camera.GetComponent<cameraFollow>().smoothRotation = false;
+		Frames(1);
+		Assert.InRange(camera.up.y, 0.99f, 1.01f);
 	}
 
 	[Fact]
