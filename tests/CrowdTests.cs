@@ -45,7 +45,7 @@ public class CrowdTests : Play
 		Assert.InRange(Vector3.Distance(pedestrian.transform.position, MainCharacter.MAIN_CHARACTER.transform.position), 5, 15);
 		Assert.True(pedestrian.GetWeHaveAWeapon());
 		Assert.True(Child(pedestrian, "remmington").activeSelf);
-		Frames(90);
+		Frames(150);
 		Assert.True(MainCharacter.MAIN_CHARACTER.GetLife() < 100);
 		Assert.Contains("sound: shotgun", Printed());
 

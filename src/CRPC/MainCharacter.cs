@@ -1013,7 +1013,7 @@ namespace CRPC
 									{
 										if (weAreAI)
 										{
-											timeBetweenShoots = Random.Range(1, 2);
+											timeBetweenShoots = Random.Range(1f, 2f);
 										}
 										else if (selectedWeapon == cSelectedWeapon.shootgun)
 										{
