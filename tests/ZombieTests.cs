@@ -113,6 +113,9 @@ public class ZombieTests : Play
 		Assert.True(zombie.GetComponent<Collider>().enabled);
 		Assert.Equal(new Vector3(30, 0, 30), zombie.transform.position);
 		Assert.Contains("screen: Zombie_1: ....", Printed());
+		Kill(zombie);
+		zombie.Resurrect(true, new Vector3(25, 0, 25));
+		Assert.Equal(new Vector3(25, 0, 25), zombie.transform.position);
 	}
 
 	[Fact]

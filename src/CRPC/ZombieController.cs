@@ -126,9 +126,10 @@ if((!weAreAdead) && (col.GetComponent<Collider>().name != "DoorDetector_1") && (
 public override void Resurrect(bool forcePosition, Vector3 forcedPosition){
 	// The agent stays off while the transforms are rewritten and is turned on again at the end.
 	agent.enabled = false;
-	// Restoring entry 0 moves the root back to its Awake position. The current position is saved
-	// here and put back afterwards.
+	// Restoring entry 0 moves the root back to its Awake position. The current or forced position
+	// is saved here and put back afterwards.
 	Vector3 mem = this.transform.position;
+	if(forcePosition){mem = forcedPosition;}
 	weAreAdead = false;
 	anim.enabled = true;
 	BasicFunctions.DesactivateChildsRigidBody(this.transform);
