@@ -34,6 +34,15 @@ public class ZombieTests : Play
 		Assert.True(Vector3.Distance(Zombies[0].transform.position, MainCharacter.MAIN_CHARACTER.transform.position) < distance - 2);
 		Frames(300);
 		Assert.Matches("sound: zombie_(moan|attack)", Printed());
+		Zombies[0].transform.position = MainCharacter.MAIN_CHARACTER.transform.position + new Vector3(0, 0, 1);
+		Frames(2);
+		Animation animation = Child(Zombies[0], "BaseZombie").GetComponent<Animation>();
+		string attack = animation.IsPlaying("attack1") ? "attack1" : "attack2";
+		for (int frame = 0; frame < 10; frame++)
+		{
+			Assert.True(animation.IsPlaying(attack));
+			Frames(1);
+		}
 	}
 
 	[Fact]

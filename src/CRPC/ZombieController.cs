@@ -20,6 +20,7 @@ public class ZombieController : GenericCharacter {
 	private Animation anim;
 	private float counterBetweenIdleAndWalk;
 	private float life = 100;
+	private string attackAnimationName = "attack1";
 	private float moanSoundCounter = (float)10;
 	private float attackingSoundCounter = (float)10;
 	enum cState{idle, walking, running, attacking};
@@ -262,7 +263,9 @@ void Update () {
 						attackingSoundCounter = UnityEngine.Random.Range(2,6);
 						if(!actualAudio.isPlaying){actualAudio.PlayOneShot(CrowdGenerator.CROWD_GENERATOR.zombieAttackSoundList[UnityEngine.Random.Range(0,CrowdGenerator.CROWD_GENERATOR.zombieAttackSoundList.Count)]);}
 					}//end of if
-					if(UnityEngine.Random.Range(0,100) < 50){animationName = "attack2";}else{animationName = "attack1";}
+					// A new attack clip is picked only once the last one has stopped, so each attack plays through.
+					if(!anim.IsPlaying(attackAnimationName)){if(UnityEngine.Random.Range(0,100) < 50){attackAnimationName = "attack2";}else{attackAnimationName = "attack1";}}
+					animationName = attackAnimationName;
 					agent.speed = (float)0;
 				break;
 			}//end of switch

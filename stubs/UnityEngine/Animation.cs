@@ -87,6 +87,8 @@ namespace UnityEngine
 
 		public bool isPlaying => clip != null;
 
+		public bool IsPlaying(string animation) => clip == animation;
+
 		public bool Play(string animation)
 		{
 			clip = animation;
