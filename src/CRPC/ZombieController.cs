@@ -25,13 +25,13 @@ public class ZombieController : GenericCharacter {
 	private float attackingSoundCounter = (float)10;
 	enum cState{idle, walking, running, attacking};
 	private cState state;
-	private bool weAreAdead;
+	private bool weAreDead;
 	private bool receivingHit;
 	private float receivingHitCounter;
 	private Transform CharacterKiller1, CharacterKiller2;
 	//These possitions and rotations are not actual, they are the defaults for the character recreation
 	List<StoreTransform> boneTransforms = new List<StoreTransform>();
-	List<int> fibonnaciLevels = new List<int>();
+	List<int> fibonacciLevels = new List<int>();
 	private ObjectNamer objectNamer;
 	private AudioSource actualAudio;
 	
@@ -40,7 +40,7 @@ public class ZombieController : GenericCharacter {
 		GetAllBoneTransforms(this.transform);
 		// 18 kill thresholds, Fibonacci(2) through Fibonacci(19), indexed by killer level minus
 		// one.
-		for(int a = 0; a < 18; a++){fibonnaciLevels.Add(BasicFunctions.Fibonacci(a+2));}
+		for(int a = 0; a < 18; a++){fibonacciLevels.Add(BasicFunctions.Fibonacci(a+2));}
 	}//end of Awake
 	
 	//Use this for initialization
@@ -65,7 +65,7 @@ public class ZombieController : GenericCharacter {
 	}//end of Start
 
 //============================ OWN FUNCTIONS =======================
-public bool GetWeAreDead(){return weAreAdead;}
+public bool GetWeAreDead(){return weAreDead;}
 
 /// <summary>
 /// Depth-first and root first, so entry 0 is this transform itself.
@@ -80,7 +80,7 @@ public void GetAllBoneTransforms(Transform src){
 public override void LoadSpecial(){}
 
 public void Shoot(){
-	if(!weAreAdead){
+	if(!weAreDead){
 		// Range with ints excludes the max, so each hit deals 10 to 29 damage and kills in 4 to 10
 		// hits.
 		life -= (float)UnityEngine.Random.Range(10,30);
@@ -97,13 +97,13 @@ public void Shoot(){
 			anim.Stop();
 			if(UnityEngine.Random.Range(0,100) < 50){anim.Play("hit1");}else{anim.Play("hit2");}
 		}
-		// Called for both hurting and killing hits. weAreAdead now tells which one it was.
-		CrowdGenerator.CROWD_GENERATOR.ShowNewBlood(this.transform.position, weAreAdead);
+		// Called for both hurting and killing hits. weAreDead now tells which one it was.
+		CrowdGenerator.CROWD_GENERATOR.ShowNewBlood(this.transform.position, weAreDead);
 	}//end of if
 }//end of Shoot
 private void OnTriggerEnter(Collider col){
 // The door detectors are ignored.
-if((!weAreAdead) && (col.GetComponent<Collider>().name != "DoorDetector_1") && (col.name != "DoorDetector_2")){
+if((!weAreDead) && (col.GetComponent<Collider>().name != "DoorDetector_1") && (col.name != "DoorDetector_2")){
 	PedestrianKiller killer = col.GetComponent<PedestrianKiller>();
 	if(killer){
 		// This kind of killer only counts while the main character is in a body attack.
@@ -129,9 +129,9 @@ public override void Resurrect(bool forcePosition, Vector3 forcedPosition){
 	agent.enabled = false;
 	// Restoring entry 0 moves the root back to its Awake position. The current or forced position
 	// is saved here and put back afterwards.
-	Vector3 mem = this.transform.position;
-	if(forcePosition){mem = forcedPosition;}
-	weAreAdead = false;
+	Vector3 originalPosition = this.transform.position;
+	if(forcePosition){originalPosition = forcedPosition;}
+	weAreDead = false;
 	anim.enabled = true;
 	BasicFunctions.DesactivateChildsRigidBody(this.transform);
 	CharacterKiller1.gameObject.SetActive(true);
@@ -142,19 +142,19 @@ public override void Resurrect(bool forcePosition, Vector3 forcedPosition){
 	for(int i = 0; i < boneTransforms.Count; i++){
 		boneTransforms[i].transform.LoadWorld(boneTransforms[i]);
 	}//end of for
-	this.transform.position = mem;
+	this.transform.position = originalPosition;
 	agent.enabled = true;
 }//end of Resurrect
 private void Die(){
 	// The guard stops a second hit in the same frame from counting the kill twice.
-	if(!weAreAdead){
+	if(!weAreDead){
 		int killerLevelMem = CarManagerExtended.CAR_MANAGER_EXTENDED.actualKillerLevel;
 		CarManagerExtended.CAR_MANAGER_EXTENDED.actualKilledPeople ++;
 		CarManagerExtended.CAR_MANAGER_EXTENDED.localKilledPeopleForKillerLevel ++;
-		for(int i = 0; i < fibonnaciLevels.Count; i++){
+		for(int i = 0; i < fibonacciLevels.Count; i++){
 			// The level changes only when the count equals a threshold exactly. Counts between
 			// thresholds keep the current level.
-			if(CarManagerExtended.CAR_MANAGER_EXTENDED.localKilledPeopleForKillerLevel == fibonnaciLevels[i]){
+			if(CarManagerExtended.CAR_MANAGER_EXTENDED.localKilledPeopleForKillerLevel == fibonacciLevels[i]){
 				CarManagerExtended.CAR_MANAGER_EXTENDED.actualKillerLevel = (i+1);
 			}//end of if
 		}//end of for
@@ -166,7 +166,7 @@ private void Die(){
 				CrowdGenerator.CROWD_GENERATOR.NewLevelSound.Play();
 			}//end of if
 		}//end of if
-		weAreAdead = true;
+		weAreDead = true;
 		anim.enabled = false;
 		agent.enabled = false;
 		// Child rigidbodies take over as a ragdoll once the animation and agent are off.
@@ -178,7 +178,7 @@ private void Die(){
 		attackMode = false;
 		crazyAttackMode = false;
 		life = (float)0;
-	}//end of if not weAreAdead
+	}//end of if not weAreDead
 }//end of Die
 private void ChangeBetweenIdleAndWalk(){
 	// A new wander goal is picked only after the timer runs out and the enemy is within 2 units of
@@ -192,7 +192,7 @@ private void ChangeBetweenIdleAndWalk(){
 }//end of ChangeBetweenIdleAndWalk
 void Update () {
 	// Reapplied every frame, so the agent stays off while dead or when agentDefaultState is false.
-	agent.enabled = (agentDefaultState) && (!weAreAdead);
+	agent.enabled = (agentDefaultState) && (!weAreDead);
 	if(objectNamer.enabled){
 		// Each dot stands for a quarter of the 100 life points.
 		if(life > (float)75){objectNamer.nameToShow = "....";
@@ -201,7 +201,7 @@ void Update () {
 		}else if(life > (float)0){objectNamer.nameToShow = ".";
 		}else{objectNamer.nameToShow = string.Empty;}
 	}//end of objectNamer
-	if(weAreAdead){return;}else{
+	if(weAreDead){return;}else{
 	if(debugMode){Debug.Log("DEBUG A");}
 	if(receivingHit){
 		if(debugMode){Debug.Log("DEBUG B -> receivingHitCounter: " + receivingHitCounter);}
@@ -278,7 +278,7 @@ void Update () {
 	}//end of Else
 	// The destination is still updated during the hit stun, while speed is held at 0.
 	if(agent.isActiveAndEnabled){agent.SetDestination(actualTarget);}
-	}//end of else weAreAdead
+	}//end of else weAreDead
 	// These only tick while alive, because the dead branch returns earlier.
 	moanSoundCounter -= Time.deltaTime;
 	attackingSoundCounter -= Time.deltaTime;
