@@ -21,8 +21,8 @@ public class ZombieController : GenericCharacter {
 	private float counterBetweenIdleAndWalk;
 	private float life = 100;
 	private string attackAnimationName = "attack1";
-	private float moanSoundCounter = (float)10;
-	private float attackingSoundCounter = (float)10;
+	private float moanSoundCounter = 10;
+	private float attackingSoundCounter = 10;
 	enum cState{idle, walking, running, attacking};
 	private cState state;
 	private bool weAreDead;
@@ -83,14 +83,14 @@ public void Shoot(){
 	if(!weAreDead){
 		// Range with ints excludes the max, so each hit deals 10 to 29 damage and kills in 4 to 10
 		// hits.
-		life -= (float)UnityEngine.Random.Range(10,30);
-		if(life <= (float)0){
-			life = (float)0;
+		life -= UnityEngine.Random.Range(10,30);
+		if(life <= 0){
+			life = 0;
 			Die();
 		}else{
 			attackMode = true;
 			receivingHit = true;
-			receivingHitCounter = (float)0.3;
+			receivingHitCounter = 0.3f;
 			if(CrowdGenerator.CROWD_GENERATOR){
 				actualAudio.PlayOneShot(CrowdGenerator.CROWD_GENERATOR.zombieHurtSoundList[UnityEngine.Random.Range(0,CrowdGenerator.CROWD_GENERATOR.zombieHurtSoundList.Count)]);
 			}
@@ -103,7 +103,7 @@ public void Shoot(){
 }//end of Shoot
 private void OnTriggerEnter(Collider col){
 // The door detectors are ignored.
-if((!weAreDead) && (col.GetComponent<Collider>().name != "DoorDetector_1") && (col.name != "DoorDetector_2")){
+if((!weAreDead) && (col.name != "DoorDetector_1") && (col.name != "DoorDetector_2")){
 	PedestrianKiller killer = col.GetComponent<PedestrianKiller>();
 	if(killer){
 		// This kind of killer only counts while the main character is in a body attack.
@@ -113,7 +113,7 @@ if((!weAreDead) && (col.GetComponent<Collider>().name != "DoorDetector_1") && (c
 	}else{
 		CarController otherCarController = col.transform.GetParentCarController();
 		// A car kills only above speed 6, whoever drives it.
-		if((otherCarController) && (otherCarController.CurrentSpeed > (float)6)){
+		if((otherCarController) && (otherCarController.CurrentSpeed > 6)){
 			bool PlayerKill = (otherCarController.index == CharacterManager.CHARACTER_MANAGER.GetActualDrivedCarIndex());
 			Die();
 			if(UnityEngine.Random.Range(0,100) < 50){
@@ -177,16 +177,16 @@ private void Die(){
 		receivingHit = false;
 		attackMode = false;
 		crazyAttackMode = false;
-		life = (float)0;
+		life = 0;
 	}//end of if not weAreDead
 }//end of Die
 private void ChangeBetweenIdleAndWalk(){
 	// A new wander goal is picked only after the timer runs out and the enemy is within 2 units of
 	// its goal. The goal lies within -20 to 19 units of basePosition on each axis.
 	if((counterBetweenIdleAndWalk < 0) && (agent.remainingDistance < 2)){
-		counterBetweenIdleAndWalk = (float)UnityEngine.Random.Range(4,9);
+		counterBetweenIdleAndWalk = UnityEngine.Random.Range(4,9);
 		if(UnityEngine.Random.Range(0,100) < 50){state = cState.idle;}else{state = cState.walking;}
-		actualTarget = basePosition + new Vector3((float)UnityEngine.Random.Range(-20,20),(float)0,(float)UnityEngine.Random.Range(-20,20));
+		actualTarget = basePosition + new Vector3(UnityEngine.Random.Range(-20,20),0,UnityEngine.Random.Range(-20,20));
 	}//end of if
 	counterBetweenIdleAndWalk -= Time.deltaTime;
 }//end of ChangeBetweenIdleAndWalk
@@ -195,10 +195,10 @@ void Update () {
 	agent.enabled = (agentDefaultState) && (!weAreDead);
 	if(objectNamer.enabled){
 		// Each dot stands for a quarter of the 100 life points.
-		if(life > (float)75){objectNamer.nameToShow = "....";
-		}else if(life > (float)50){objectNamer.nameToShow = "...";
-		}else if(life > (float)25){objectNamer.nameToShow = "..";
-		}else if(life > (float)0){objectNamer.nameToShow = ".";
+		if(life > 75){objectNamer.nameToShow = "....";
+		}else if(life > 50){objectNamer.nameToShow = "...";
+		}else if(life > 25){objectNamer.nameToShow = "..";
+		}else if(life > 0){objectNamer.nameToShow = ".";
 		}else{objectNamer.nameToShow = string.Empty;}
 	}//end of objectNamer
 	if(weAreDead){return;}else{
@@ -207,7 +207,7 @@ void Update () {
 		if(debugMode){Debug.Log("DEBUG B -> receivingHitCounter: " + receivingHitCounter);}
 		agent.speed = 0;
 		// The hit stun ends when the hit clip stops or 0.3 s have passed.
-		if((anim.isPlaying) && (receivingHitCounter > (float)0)){}else{receivingHit = false;}
+		if((anim.isPlaying) && (receivingHitCounter > 0)){}else{receivingHit = false;}
 		receivingHitCounter -= Time.deltaTime;
 	}else{
 		string animationName = "idle";
@@ -216,7 +216,7 @@ void Update () {
 				Debug.Log("attackMode: " + attackMode);
 				Debug.Log("crazyAttackMode: " + crazyAttackMode);
 			}
-			float distanceWithPlayer = (float)0;
+			float distanceWithPlayer = 0;
 			if(CharacterManager.CHARACTER_MANAGER){
 				distanceWithPlayer = Vector3.Distance(CharacterManager.CHARACTER_MANAGER.GetActualMainCharacterTransform().position, this.transform.position);
 					// Coming within 9 units latches attackMode. Nothing here clears it again, so
@@ -225,8 +225,8 @@ void Update () {
 					if((attackMode) && (!MainCharacter.MAIN_CHARACTER.GetDied())){
 						// Over 40 units it runs, from 2 to 40 it walks (runs in crazyAttackMode),
 						// and at 2 or less it attacks.
-						if(distanceWithPlayer > (float)40){state = cState.running;}
-						else if(distanceWithPlayer > (float)2){if(crazyAttackMode){state = cState.running;}else{state = cState.walking;}}
+						if(distanceWithPlayer > 40){state = cState.running;}
+						else if(distanceWithPlayer > 2){if(crazyAttackMode){state = cState.running;}else{state = cState.walking;}}
 						else{state = cState.attacking;}
 						actualTarget = CharacterManager.CHARACTER_MANAGER.GetActualMainCharacterTransform().position;
 					}else{
@@ -236,19 +236,19 @@ void Update () {
 			switch(state){
 				case cState.idle:
 					animationName = "idle";
-					agent.speed = (float)0;
+					agent.speed = 0;
 					ChangeBetweenIdleAndWalk();
-					if((CrowdGenerator.CROWD_GENERATOR) && (distanceWithPlayer < (float)10) && (moanSoundCounter < (float)0) && (!actualAudio.isPlaying)){
-						moanSoundCounter = (float)UnityEngine.Random.Range(4,13);
+					if((CrowdGenerator.CROWD_GENERATOR) && (distanceWithPlayer < 10) && (moanSoundCounter < 0) && (!actualAudio.isPlaying)){
+						moanSoundCounter = UnityEngine.Random.Range(4,13);
 						actualAudio.PlayOneShot(CrowdGenerator.CROWD_GENERATOR.zombieMoanSoundList[UnityEngine.Random.Range(0,CrowdGenerator.CROWD_GENERATOR.zombieMoanSoundList.Count)]);
 					}//end of if
 				break;
 				case cState.walking:
-					agent.speed = (float)1;
+					agent.speed = 1;
 					animationName = "walk";
 					ChangeBetweenIdleAndWalk();
-					if((CrowdGenerator.CROWD_GENERATOR) && (distanceWithPlayer < (float)10) && (moanSoundCounter < (float)0) && (!actualAudio.isPlaying)){
-						moanSoundCounter = (float)UnityEngine.Random.Range(4,13);
+					if((CrowdGenerator.CROWD_GENERATOR) && (distanceWithPlayer < 10) && (moanSoundCounter < 0) && (!actualAudio.isPlaying)){
+						moanSoundCounter = UnityEngine.Random.Range(4,13);
 						actualAudio.PlayOneShot(CrowdGenerator.CROWD_GENERATOR.zombieMoanSoundList[UnityEngine.Random.Range(0,CrowdGenerator.CROWD_GENERATOR.zombieMoanSoundList.Count)]);
 					}//end of if
 				break;
@@ -256,24 +256,24 @@ void Update () {
 					animationName = "run";
 					// A catch-up speed of 40 is used only when the player is more than 80 units
 					// away and on foot.
-					if((attackMode) && (distanceWithPlayer > (float)80) && (CharacterManager.CHARACTER_MANAGER.GetWeAreOutOfTheCar())){agent.speed = (float)40;}else{agent.speed = (float)4;}
+					if((attackMode) && (distanceWithPlayer > 80) && (CharacterManager.CHARACTER_MANAGER.GetWeAreOutOfTheCar())){agent.speed = 40;}else{agent.speed = 4;}
 				break;
 				case cState.attacking:
-					if((CrowdGenerator.CROWD_GENERATOR) && (distanceWithPlayer < (float)20) && (attackingSoundCounter < (float)0)){
+					if((CrowdGenerator.CROWD_GENERATOR) && (distanceWithPlayer < 20) && (attackingSoundCounter < 0)){
 						attackingSoundCounter = UnityEngine.Random.Range(2,6);
 						if(!actualAudio.isPlaying){actualAudio.PlayOneShot(CrowdGenerator.CROWD_GENERATOR.zombieAttackSoundList[UnityEngine.Random.Range(0,CrowdGenerator.CROWD_GENERATOR.zombieAttackSoundList.Count)]);}
 					}//end of if
 					// A new attack clip is picked only once the last one has stopped, so each attack plays through.
 					if(!anim.IsPlaying(attackAnimationName)){if(UnityEngine.Random.Range(0,100) < 50){attackAnimationName = "attack2";}else{attackAnimationName = "attack1";}}
 					animationName = attackAnimationName;
-					agent.speed = (float)0;
+					agent.speed = 0;
 				break;
 			}//end of switch
 		}//end of if
 		if(anim.isActiveAndEnabled){
 			if(debugMode){Debug.Log("animationName: " + animationName);}
 			if(!anim.isPlaying){anim.Stop();}
-			anim.CrossFade(animationName, (float)0.2);
+			anim.CrossFade(animationName, 0.2f);
 		}
 	}//end of Else
 	// The destination is still updated during the hit stun, while speed is held at 0.
