@@ -18,7 +18,7 @@ namespace CRPC
 		private string normal_walkAnimationName       = "walking";
 		private string normal_backwardAnimationName   = "RunBackward";
 		private string normal_strafeLeftWalkingAnimationName   = "strafeLeft";
-		private string normal_strafeRighWalkingtAnimationName  = "strafeRight";
+		private string normal_strafeRightWalkingAnimationName  = "strafeRight";
 		private string normal_kickAnimationName       = "vincent@kick";
 		private string normal_punchAnimationName      = "vincent@a cross punch - loop";
 		
@@ -28,7 +28,7 @@ namespace CRPC
 		private string weapon_walkAnimationName     = "Rifle_WalkFwdLoop";
 		private string weapon_backwardAnimationName = "Rifle_WalkBwdLoop";
 		private string weapon_strafeLeftWalkingAnimationName = "Rifle_StrafeLeftLoop";
-		private string weapon_strafeRighWalkingtAnimationName = "Rifle_StrafeRightLoop";
+		private string weapon_strafeRightWalkingAnimationName = "Rifle_StrafeRightLoop";
 		private string weapon_runAnimationName      = "Rifle_SprintLoop";
 		private string weapon_strafeLeftRunningAnimationName = "Rifle_StrafeLeftLoop";
 		private string weapon_strafeRightRunningAnimationName = "Rifle_StrafeRightLoop";
@@ -347,12 +347,10 @@ namespace CRPC
 		{
 			if (animator && animator.enabled)
 			{
-				bool weAreOnBodyAttack = (lastAnimationName == normal_kickAnimationName || 
-											lastAnimationName == normal_punchAnimationName || 
-											lastAnimationName == weapon_kickAnimationName || 
-											lastAnimationName == weapon_meleeAnimationName);
-				return weAreOnBodyAttack;
-				
+				return (lastAnimationName == normal_kickAnimationName || 
+						lastAnimationName == normal_punchAnimationName || 
+						lastAnimationName == weapon_kickAnimationName || 
+						lastAnimationName == weapon_meleeAnimationName);
 			}
 			return false;
 		}
@@ -396,31 +394,31 @@ namespace CRPC
 				// The int overload returns 0 to 99, so the odds are 100$ at 50%, 200$ at 30%, 300$
 				// at 15% and 500$ at 5%. With no HUD present, 100$ is still added.
 				float r = UnityEngine.Random.Range(0, 100);
-				int mnyness = 100;
+				int money = 100;
 				if (InGameHudManagerExtended.INGAME_HUD_MANAGER_EXTENDED)
 				{
 					if (r < 50)
 					{
-						mnyness = 100;
+						money = 100;
 						InGameHudManagerExtended.INGAME_HUD_MANAGER_EXTENDED.ShowNewRaceInformation("You get 100$!", 2);
 					}
 					else if (r < 80)
 					{
-						mnyness = 200;
+						money = 200;
 						InGameHudManagerExtended.INGAME_HUD_MANAGER_EXTENDED.ShowNewRaceInformation("You get 200$!", 2);
 					}
 					else if (r < 95)
 					{
-						mnyness = 300;
+						money = 300;
 						InGameHudManagerExtended.INGAME_HUD_MANAGER_EXTENDED.ShowNewRaceInformation("You get 300$!", 2);
 					}
 					else
 					{
-						mnyness = 500;
+						money = 500;
 						InGameHudManagerExtended.INGAME_HUD_MANAGER_EXTENDED.ShowNewRaceInformation("GUAUUUUU, you get 500$!", 2);
 					}
 				}
-				ConfigSaver.CONFIG_SAVER.parameters.actualTotalCash += mnyness;
+				ConfigSaver.CONFIG_SAVER.parameters.actualTotalCash += money;
 				loot.gameObject.SetActive(false);
 				if (!LootSound.isPlaying)
 				{
@@ -720,6 +718,9 @@ namespace CRPC
 
 			// On the frame after death the bones are put back to the pose saved in Start. The root
 			// keeps its current position so the body does not jump back to where it spawned.
+			// Ragdoll sequence: Die sets weHaveToDie to 1, so the first dead frame
+			// decrements it to 0 and runs the one-time setup below. Setting it to -1 keeps
+			// that setup from repeating on later frames.
 			weHaveToDie--;
 			if (weHaveToDie == 0)
 			{
@@ -843,9 +844,6 @@ namespace CRPC
 					action_moveLeft = MISANOR.OneClickCarCreator.CrossPlatformInputManager.GetAxis("Horizontal") < -axisMinimunValue || Input.GetKey(KeyCode.A);
 					action_run = (MISANOR.OneClickCarCreator.CrossPlatformInputManager.GetAxis("Vertical") > 0.7f || Input.GetKey(KeyCode.LeftShift));
 					action_attack_1 = MISANOR.OneClickCarCreator.CrossPlatformInputManager.GetButton("Action");
-					// Ragdoll sequence: Die sets weHaveToDie to 1, so the first dead frame
-					// decrements it to 0 and runs the one-time setup below. Setting it to -1 keeps
-					// that setup from repeating on later frames.
 					action_attack_2 = MISANOR.OneClickCarCreator.CrossPlatformInputManager.GetButton("Jump");
 					action_attack_3 = false;
 					action_changeWeapon = MISANOR.OneClickCarCreator.CrossPlatformInputManager.GetButtonDown("ChangeWeapon");
@@ -861,7 +859,7 @@ namespace CRPC
 						// alternates between hands and shotgun. The player wraps after
 						// submachinegun and skips any weapon that WeaponManager reports as locked,
 						// using the enum value as its index.
-						selectedWeapon = (cSelectedWeapon)(selectedWeapon + 1);
+						selectedWeapon = selectedWeapon + 1;
 						
 						if (weAreAI)
 						{
@@ -992,7 +990,7 @@ namespace CRPC
 									}
 									else
 									{
-										CurrentAnimationWeNeed = normal_strafeRighWalkingtAnimationName;
+										CurrentAnimationWeNeed = normal_strafeRightWalkingAnimationName;
 									}
 								}
 							}
@@ -1197,7 +1195,7 @@ namespace CRPC
 										}
 										else
 										{
-											CurrentAnimationWeNeed = weapon_strafeRighWalkingtAnimationName;
+											CurrentAnimationWeNeed = weapon_strafeRightWalkingAnimationName;
 										}
 									}
 								}
