@@ -128,17 +128,17 @@ namespace CRPC
             if (CharacterManager.CHARACTER_MANAGER)
             {
                 CharacterManager.CHARACTER_MANAGER.ChaseMode = true;
-                // Despite the name, this counts zombies that are active and still alive.
-                int numberOfZombiesDead = 0;
+                // Zombies that are active and still alive.
+                int numberOfZombiesAlive = 0;
                 for (int i = 0; i < zombieList.Count; i++)
                 {
                     if (zombieList[i].gameObject.activeSelf && !zombieList[i].GetWeAreDead())
                     {
-                        numberOfZombiesDead++;
+                        numberOfZombiesAlive++;
                     }
                 }
                 // The wave timer only runs while no live zombie is left.
-                if (numberOfZombiesDead == 0)
+                if (numberOfZombiesAlive == 0)
                 {
                     roundTime += Time.deltaTime;
                     if (roundTime > nextRoundTime)

@@ -48,10 +48,10 @@ namespace CRPC
 
 					crowdIndex++;
 
-					ZombieController newCrowdGameObject = GameObject.Instantiate<ZombieController>(possibleCrowdList[newCharIndex]);
-                    newCrowdGameObject.gameObject.name = "ZombieCrowd_" + crowdIndex;
-                    newCrowdGameObject.LoadSpecial();
-					NavMeshAgent newCharNavMeshAgent = newCrowdGameObject.GetComponent<NavMeshAgent>();
+					ZombieController newZombie = GameObject.Instantiate<ZombieController>(possibleCrowdList[newCharIndex]);
+                    newZombie.gameObject.name = "ZombieCrowd_" + crowdIndex;
+                    newZombie.LoadSpecial();
+					NavMeshAgent newCharNavMeshAgent = newZombie.GetComponent<NavMeshAgent>();
 					// The agent is turned off before placing, so moving the transform is not
 					// pulled back to the NavMesh.
 					newCharNavMeshAgent.enabled = false;
@@ -59,10 +59,10 @@ namespace CRPC
 					newCharNavMeshAgent.updatePosition = false;
 					// Spawns are spaced 2 units apart to the left of the respawner.
 					Vector3 newForcedPos = this.transform.position + 2 * i * Vector3.left;
-					newCrowdGameObject.transform.position = newForcedPos;
-					newCrowdGameObject.basePosition = newForcedPos;
+					newZombie.transform.position = newForcedPos;
+					newZombie.basePosition = newForcedPos;
 					newCharNavMeshAgent.updatePosition = true;
-					newCrowdGameObject.transform.parent = CROWD_CONTAINER.transform;
+					newZombie.transform.parent = CROWD_CONTAINER.transform;
 				}
 			}
 			else
