@@ -27,10 +27,10 @@ namespace CRPC
 		counter += Time.deltaTime;
 		// Panels start fading 6 s apart, at 2 units per second. History_4 never fades and stays up
 		// until the level loads at 30 s.
-		if(counter > 6){historyList[0].DecreaseFading((float)2*Time.deltaTime);}
-		if(counter > 12){historyList[1].DecreaseFading((float)2*Time.deltaTime);}
-		if(counter > 18){historyList[2].DecreaseFading((float)2*Time.deltaTime);}
-		if(counter > (float)6*5){
+		if(counter > 6){historyList[0].DecreaseFading(2*Time.deltaTime);}
+		if(counter > 12){historyList[1].DecreaseFading(2*Time.deltaTime);}
+		if(counter > 18){historyList[2].DecreaseFading(2*Time.deltaTime);}
+		if(counter > 6*5){
 			// Reset before loading so the load is not requested again on the next frame.
 			counter = 0;
 			if(SceneConnector.SCENE_CONNECTOR){
